@@ -1,0 +1,6 @@
+namespace BL.Services.Interfaces;
+
+public interface IBluetoothSerialPortDriver : IDriverService
+{
+    string SelectedDevice { get; set; }
+}

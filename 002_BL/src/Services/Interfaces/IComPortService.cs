@@ -1,0 +1,6 @@
+namespace BL.Services.Interfaces;
+
+public interface IComPortService : IDriverService
+{
+    string SelectedCom { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace BL.Services.Interfaces;
+
+public interface IContextItem
+{
+    void LoadFromContext();
+    void UpdateContext();
+}

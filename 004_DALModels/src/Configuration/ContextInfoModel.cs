@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace DAL.Models.Configuration;
+
+public class ContextInfoModel
+{
+    public List<ContextItemModel> ContextItems { get; set; } = [];
+}
