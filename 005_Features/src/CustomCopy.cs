@@ -7,7 +7,7 @@ namespace Features;
 
 public static class CustomCopy
 {
-    public static void CopyByteArrayToList(ref List<UInt16> dest, byte[] source)
+    public static int CopyByteArrayToList(ref List<UInt16> dest, byte[] source)
     {
         for (int i = 0; i < source.Length; i++)
         {
@@ -20,9 +20,11 @@ public static class CustomCopy
                 dest[^1] |= (ushort)(source[i] << 8);
             }
         }
+
+        return dest.Count;
     }
 
-    public static void CopyStringToList(ref List<UInt16> dest, string source, int requiredArrayLen)
+    public static int CopyStringToList(ref List<UInt16> dest, string source, int requiredArrayLen)
     {
         byte[] tempArray = Encoding.UTF8.GetBytes(source);
 
@@ -37,7 +39,7 @@ public static class CustomCopy
             Array.Resize(ref tempArray, requiredArrayLen);
         }
 
-        Features.CustomCopy.CopyByteArrayToList(ref dest, tempArray);
+        return Features.CustomCopy.CopyByteArrayToList(ref dest, tempArray);
     }
     
 }

@@ -13,4 +13,5 @@ public enum FlasherErrorCode
     OriginalCrcMismath,
     EncryptedCrcMismatch,
     CurrentPageIndexMismatch,
+    PageRemainderWriteError,
 }
