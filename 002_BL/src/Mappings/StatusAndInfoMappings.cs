@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
-using BL.ViewModels.JournalAndEvents;
 using BL.ViewModels.StatusAndInfo;
 using BL.ViewModels.StatusAndInfo.Gsm;
 using BL.ViewModels.StatusAndInfo.Pcn;
 using DAL.Enums;
 using DAL.Models.Configuration;
-using DAL.Models.JournalAndEvents;
 using DAL.Models.StatusAndInfo;
 using DAL.Models.StatusAndInfo.Gsm;
 using DAL.Models.StatusAndInfo.Pcn;

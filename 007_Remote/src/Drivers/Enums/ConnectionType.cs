@@ -1,0 +1,8 @@
+namespace Remote.Drivers.Enums;
+
+public enum ConnectionType
+{
+    ComPort,
+    Ethernet,
+    Bluetooth,
+}
