@@ -55,7 +55,7 @@ public static class ToModelExtensions
         return new PcnConfigModel
         {
             IsUsed = pcn.IsUsed,
-            Password = bytes.Length > 6 ? bytes.Take(6).ToArray() : bytes,
+            Password = bytes.Length > 6 ? bytes.Take(6).ToArray() : [.. bytes, .. new byte[6 - bytes.Length]],
             DeviceNumber = (uint) pcn.DeviceNumber.GetValueOrDefault()
         };
     }
@@ -131,10 +131,10 @@ public static class ToModelExtensions
         {
             MainPassword = maskerKeyBytes.Length > SecurityModel.PasswordMaxSize
                 ? maskerKeyBytes.Take(SecurityModel.PasswordMaxSize).ToArray()
-                : maskerKeyBytes,
-            DallasCryptoBuf = dallasCryptoPasswordBytes.Length > SecurityModel.PasswordMaxSize
-                ? dallasCryptoPasswordBytes.Take(SecurityModel.PasswordMaxSize).ToArray()
-                : dallasCryptoPasswordBytes,
+                : [.. maskerKeyBytes, .. new byte[SecurityModel.PasswordMaxSize - maskerKeyBytes.Length]],
+            DallasCryptoBuf = dallasCryptoPasswordBytes.Length > SecurityModel.DallasCryptoBufMaxSize
+                ? dallasCryptoPasswordBytes.Take(SecurityModel.DallasCryptoBufMaxSize).ToArray()
+                : [.. dallasCryptoPasswordBytes, .. new byte[SecurityModel.DallasCryptoBufMaxSize - dallasCryptoPasswordBytes.Length]],
         };
     }
 

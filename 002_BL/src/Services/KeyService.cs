@@ -126,7 +126,7 @@ public class KeyService : IKeyService, IContextItem
         foreach (var user in UserKeys)
         {
             var i = user.Id - 1;
-            _context.UserKeyConfig.Keys[i] = user.ToModel(_context.AreaConfig.MaxNumOfZones);
+            _context.UserKeyConfig.Keys[i] = user.ToModel(_context.AreaConfig.Area.Length);
         }
         
         foreach (var police in PoliceKeys)
