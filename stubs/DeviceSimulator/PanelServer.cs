@@ -55,7 +55,7 @@ public sealed class PanelServer(Panel panel) : IDisposable
         _serial = new SerialPort(portName, 115200, Parity.None, 8, StopBits.One);
         _serial.Open();
         var input = new Queue<byte>();
-        Run(() => Serve(_serial.BaseStream, input));
+        Run(() => Serve(_serial.BaseStream, input), _serial.Dispose);
     }
 
     /// <summary>
