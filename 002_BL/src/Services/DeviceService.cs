@@ -39,15 +39,15 @@ public class DeviceService : IDeviceService
     public bool IsConnected { get; private set; }
     public bool IsTypeBootloader { get; private set; }
 
-    public Action? ConnectionEstablished { get; set; }
-    public Action? ConnectionLost { get; set; }
-    public Action? ConnectionRestored { get; set; }
-    public Action? RefreshRequest { get; set; }
-    public Action<string>? UpdatesStatusChanged { get; set; }
-    public Action<int>? GetJournalProgressChanged { get; set; }
-    public Action<int>? ConnectAndWriteProgressChanged { get; set; }
-    public Action<(string Message, bool IsError)>? OnWriteProgramm { get; set; }
-    public Action<(string Message, bool IsError)>? OnFirmwareUpdate { get; set; }
+    public Action ConnectionEstablished { get; set; }
+    public Action ConnectionLost { get; set; }
+    public Action ConnectionRestored { get; set; }
+    public Action RefreshRequest { get; set; }
+    public Action<string> UpdatesStatusChanged { get; set; }
+    public Action<int> GetJournalProgressChanged { get; set; }
+    public Action<int> ConnectAndWriteProgressChanged { get; set; }
+    public Action<(string Message, bool IsError)> OnWriteProgramm { get; set; }
+    public Action<(string Message, bool IsError)> OnFirmwareUpdate { get; set; }
 
     public DeviceService(IDeviceContext context)
     {
