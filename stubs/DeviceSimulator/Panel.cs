@@ -239,7 +239,7 @@ public class Panel
                 _isAuthorized = false;
                 break;
             case Parameters.ZonesStatus:
-                answer.Add(new() { parameter = request.parameter, data = PanelStatus.ZonesStatus(Context, Clock) });
+                answer.Add(new() { parameter = request.parameter, data = PanelStatus.ZonesStatus(Context) });
                 break;
             case Parameters.AreasStatus:
                 answer.Add(new() { parameter = request.parameter, data = PanelStatus.AreasStatus(Context) });

@@ -15,7 +15,7 @@ public static class PanelStatus
     private const ushort GsmSignalRaw = 20;
     private const int GsmRevisionLength = 20;
 
-    public static ushort[] ZonesStatus(IDeviceContext context, uint clock)
+    public static ushort[] ZonesStatus(IDeviceContext context)
     {
         var list = new List<ushort>();
         var zones = context.ZoneConfig.Zones;

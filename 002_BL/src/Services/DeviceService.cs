@@ -139,7 +139,7 @@ public class DeviceService : IDeviceService
             return;
         }
 
-        MonitorJournal(_remote, _driver);
+        MonitorJournal();
         DeviceInfoService.Process(_remote, _driver);
     }
 
@@ -216,7 +216,7 @@ public class DeviceService : IDeviceService
 
         if (result != RequestResult.Success)
         {
-            messages.Add(answerMessages.Count != 0 ? answerMessages[0] : ProtocolService.ToText(result));
+            messages.Add(ToText(result, answerMessages.FirstOrDefault() ?? string.Empty));
             return false;
         }
 
@@ -291,7 +291,7 @@ public class DeviceService : IDeviceService
 
         if (result != RequestResult.Success)
         {
-            OnWriteProgramm?.Invoke((message == string.Empty ? ProtocolService.ToText(result) : message, true));
+            OnWriteProgramm?.Invoke((ToText(result, message), true));
             return;
         }
 
@@ -340,7 +340,7 @@ public class DeviceService : IDeviceService
 
         if (result != RequestResult.Success)
         {
-            errorMessage = errorMessage == string.Empty ? ProtocolService.ToText(result) : errorMessage;
+            errorMessage = ToText(result, errorMessage);
             return false;
         }
 
@@ -359,7 +359,7 @@ public class DeviceService : IDeviceService
         var result = _remote!.GetJournalInfo(_driver!, out var data, out errorMessage);
         if (result != RequestResult.Success)
         {
-            errorMessage = errorMessage == string.Empty ? ProtocolService.ToText(result) : errorMessage;
+            errorMessage = ToText(result, errorMessage);
             return false;
         }
 
@@ -399,7 +399,7 @@ public class DeviceService : IDeviceService
         var result = _remote!.GetJournalData(_driver!, offset, numOfMessages, out var data, out errorMessage);
         if (result != RequestResult.Success)
         {
-            errorMessage = errorMessage == string.Empty ? ProtocolService.ToText(result) : errorMessage;
+            errorMessage = ToText(result, errorMessage);
             return false;
         }
 
@@ -407,7 +407,7 @@ public class DeviceService : IDeviceService
         return true;
     }
 
-    private void MonitorJournal(IRemoteService remote, IRemoteDriver driver)
+    private void MonitorJournal()
     {
         if (!JournalService.IsMonitoringMode || !GetJournalInfo(out var info, out _)
             || !JournalService.IsMonitoringRequest(info, out var offset, out var numOfMessages))
@@ -474,7 +474,7 @@ public class DeviceService : IDeviceService
         FlasherService.IsUpdateStarted = false;
         if (!isSuccess)
         {
-            error = result != RequestResult.Success ? (error == string.Empty ? ProtocolService.ToText(result) : error) : FlasherService.ErrorMessage;
+            error = result != RequestResult.Success ? ToText(result, error) : FlasherService.ErrorMessage;
             FlasherService.Status = error;
             UpdatesStatusChanged?.Invoke(error);
             OnFirmwareUpdate?.Invoke((error, true));
@@ -494,6 +494,11 @@ public class DeviceService : IDeviceService
         errorMessage = isConnected ? string.Empty : "Нет соединения с устройством.";
         return isConnected;
     }
+
+    /// <summary>
+    /// The panel's message, else the text of the result
+    /// </summary>
+    private static string ToText(RequestResult result, string message) => message == string.Empty ? ProtocolService.ToText(result) : message;
 
     public string GetSerialNumber() => _context.Manufacture.SerialNumber.TrimEnd('\0');
 

@@ -19,12 +19,6 @@ public class RS485_Driver : RemoteDriverBase
     protected override bool Open(string startInfo, out string message)
     {
         var portName = startInfo.Trim();
-        if (portName == string.Empty)
-        {
-            message = "Не указан порт.";
-            return false;
-        }
-
         try
         {
             _port = new SerialPort(portName, 115200, Parity.None, 8, StopBits.One)

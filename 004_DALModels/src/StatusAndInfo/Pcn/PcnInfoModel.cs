@@ -4,8 +4,6 @@ public class PcnInfoModel
 {
     public const int HeaderLength = 11;
 
-    private ushort _numOfChannels;
-
     /// <summary>
     /// Index of the end point in use (ArpTableModel.GetEpName)
     /// </summary>
@@ -35,11 +33,7 @@ public class PcnInfoModel
     /// <summary>
     /// Channels in use, never more than Channels.Length
     /// </summary>
-    public ushort NumOfChannels
-    {
-        get => _numOfChannels;
-        set => _numOfChannels = (ushort)Math.Min(value, Channels.Length);
-    }
+    public ushort NumOfChannels { get; set; }
 
     public PcnInfoModel(int numOfChannels)
     {
@@ -71,7 +65,7 @@ public class PcnInfoModel
         Sequence = StatusWords.UInt(data, 4);
         Online = StatusWords.UInt(data, 6);
         TimeToTest = StatusWords.UInt(data, 8);
-        NumOfChannels = (ushort)Math.Min(data[10], (data.Length - HeaderLength) / PcnChannelInfoModel.Length);
+        NumOfChannels = (ushort)Math.Min(data[10], Channels.Length);
 
         for (int i = 0; i < Channels.Length; i++)
         {
