@@ -37,6 +37,10 @@ public class ConfigurationEditTests
         app.App.Disconnect().Wait();
         device.Reset();
         Assert.Equal("Не используется", device.ZoneService.Zones[0].Type);
+        Assert.False(app.Connect());
+        Assert.Equal("Неверный пароль.", app.Errors.Single());
+        app.Errors.Clear();
+        Assert.True(AppOverUdp.Wait(() => !app.App.IsDriverOpened()));
         app.App.EthernetDriverService.Password = "654321";
         Assert.True(app.Connect(), string.Join(" ", app.Errors));
         Assert.Equal(("Входной", 20, 10000), (device.ZoneService.Zones[0].Type, device.ZoneService.Zones[0].TimeToEnter, device.ZoneService.Zones[0].ReactionTime));

@@ -49,6 +49,7 @@ public class ConfigurationModelTests
         }
 
         Assert.Equal("internet", copy.GsmConfig.Sim[1].Apn);
+        Assert.True(copy.Manufacture.IsEqual(context.Manufacture));
         Assert.Equal("01 A2 B3 C4 D5 E6 F7 08", copy.UserKeyConfig.Keys[3].Dallas.KeyCodeToString());
         Assert.Equal(70000u, copy.InternalLogic.BuzzerWorkTime);
         Assert.Equal(ZoneType.EntryExit, copy.ZoneConfig.Zones[1].Type);

@@ -1,5 +1,7 @@
+using BL.Mappings;
 using BL.ViewModels;
 using DAL.Enums;
+using DAL.Models.StatusAndInfo.Gsm;
 using Example;
 
 namespace Tests;
@@ -72,6 +74,10 @@ public class KeyJournalStatusTests
         Assert.Equal(1, info.DeviceState.NumOfZonesOnGuard);
         Assert.Equal(4, info.PowerChannels.Length);
         Assert.True(refreshed > 0);
+
+        var sim = new GsmSimInfoModel();
+        sim.FromUshortArray([0b1_0001, (ushort)GsmSimStatus.Norm, 0]);
+        Assert.Equal(("Нет", "Да"), (sim.ToViewModel(1).IsCommunicationError.Item1, sim.ToViewModel(1).IsModuleInitError.Item1));
     }
 
     [Fact]

@@ -29,6 +29,11 @@ public class Panel
     private FirmwareInfoHeaderModel? _newFirmware;
     private int _writtenPages;
 
+    /// <summary>
+    /// The password that the stand-in starts with
+    /// </summary>
+    public const string Password = "123456";
+
     public DeviceContext Context { get; } = new();
     public BootloaderInfoModel Bootloader { get; } = new() { IsExist = true, MajorVersion = 1, BootloaderName = "Загрузчик", BuildDate = "2026-01-01" };
     public FirmwareInfoHeaderModel Firmware { get; private set; } = new() { IsExist = true, MajorVersion = 1, FirmwareName = "Прошивка панели", BuildDate = "2026-01-01" };
@@ -47,6 +52,7 @@ public class Panel
         config.PcnName = "ПЦН";
         Context.Manufacture.SerialNumber = "SN-000123";
         Context.Manufacture.Mac = [0x02, 0x00, 0x00, 0x12, 0x34, 0x56];
+        Encoding.UTF8.GetBytes(Password).CopyTo(Context.Security.MainPassword, 0);
         foreach (var item in Context.Configurations)
         {
             _contexts[item.Type] = item.ToUshortArray();

@@ -16,7 +16,7 @@ if (Option("--key") != string.Empty)
     panel.KeyOnReader = ParseKey(Option("--key"));
 }
 
-Console.WriteLine($"Стенд панели: серийный номер {panel.Context.Manufacture.SerialNumber}, MAC {panel.Context.Manufacture.MacAddressToString()}, пароль 123456");
+Console.WriteLine($"Стенд панели: серийный номер {panel.Context.Manufacture.SerialNumber}, MAC {panel.Context.Manufacture.MacAddressToString()}, пароль {Panel.Password}");
 if (Option("--udp") != string.Empty)
 {
     Console.WriteLine($"UDP 127.0.0.1:{server.StartUdp(int.Parse(Option("--udp")))}");

@@ -85,6 +85,8 @@ public class ManagerAppLogger : IAppLogger
 
                 var existingLogs = await GetMessagesAsync();
 
+                model.Id = ++LastId;
+
                 existingLogs.Add(model);
 
                 var json = JsonSerializer.Serialize(existingLogs, _jsonOptions);
@@ -110,7 +112,6 @@ public class ManagerAppLogger : IAppLogger
             DeviceSerialNumber = serial,
             DeviceMacAddress = mac,
             ConfigurationFile = fileContent ?? [],
-            Id = ++LastId
         };
 
         await SaveMessage(model);
@@ -125,7 +126,6 @@ public class ManagerAppLogger : IAppLogger
             CreatedAt = DateTime.Now,
             DeviceSerialNumber = serial,
             DeviceMacAddress = mac,
-            Id = ++LastId,
         };
 
         await SaveMessage(model);
@@ -140,7 +140,6 @@ public class ManagerAppLogger : IAppLogger
             CreatedAt = DateTime.Now,
             DeviceSerialNumber = serial,
             DeviceMacAddress = mac,
-            Id = ++LastId,
         };
         await SaveMessage(model);
     }
@@ -153,14 +152,13 @@ public class ManagerAppLogger : IAppLogger
             {
                 CheckLogFile();
                 await File.WriteAllTextAsync(_logFilePath, "[]");
+                LastId = 0;
             }
             finally
             {
                 _semaphore.Release();
             }
         }
-
-        LastId = 0;
     }
 
     public async Task<List<LogMessageModel>> GetMessages()

@@ -316,7 +316,7 @@ namespace BL.Mappings
                 IsForPcn = model.IsForPcn,
                 IsSocketsUsed = model.IsSocketsUsed,
                 IsCommunicationError = (model.IsCommunicationError.ToFlagString(), model.IsCommunicationError.ToAlarmStyleString()),
-                IsModuleInitError = (model.IsCommunicationError.ToFlagString(), model.IsCommunicationError.ToAlarmStyleString()),
+                IsModuleInitError = (model.IsModuleInitError.ToFlagString(), model.IsModuleInitError.ToAlarmStyleString()),
                 Status = (model.Status.ToSimStatusString(), model.Status.ToSimStatusStyleString()),
                 AuthType = model.AuthType.ToString(),
             };

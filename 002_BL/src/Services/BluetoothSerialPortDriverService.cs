@@ -42,7 +42,7 @@ public class BluetoothSerialPortDriverService : IBluetoothSerialPortDriver
 
 	public bool Start()
 	{
-		if (SelectedDevice is null)
+		if (string.IsNullOrEmpty(SelectedDevice))
 		{
 			GeneralErrorEvent?.Invoke("Не выбрано устройство.");
 			return false;

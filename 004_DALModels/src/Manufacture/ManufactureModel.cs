@@ -56,7 +56,7 @@ public class ManufactureModel : IConfiguration
         Buffer.BlockCopy(array, 0, Mac, 0, Mac.Length);
         var temp = new byte[MaxSerialNumberLength];
         Buffer.BlockCopy(array, Mac.Length, temp, 0, MaxSerialNumberLength);
-        SerialNumber = Encoding.UTF8.GetString(temp);
+        SerialNumber = Encoding.UTF8.GetString(temp).TrimEnd('\0');
         array = [.. array.Skip((MaxSerialNumberLength + Mac.Length) / 2)];
         DateTime = (uint)array[0] | ((uint)array[1] << 16);
     }

@@ -51,7 +51,7 @@ public class EthernetConfigModel : IConfiguration
         System.Buffer.BlockCopy(array, 0, LocalhostIP, 0, LocalhostIP.Length);
         System.Buffer.BlockCopy(array, LocalhostIP.Length, GatewayIP, 0, GatewayIP.Length);
         System.Buffer.BlockCopy(array, LocalhostIP.Length + GatewayIP.Length, SubnetMask, 0, SubnetMask.Length);
-        RemotePort = array[array.Length - 1];
+        RemotePort = array[(LocalhostIP.Length + GatewayIP.Length + SubnetMask.Length) / 2];
     }
 
     public ushort[] ToUshortArray()

@@ -17,22 +17,6 @@ public class SecurityModel : IConfiguration
 
     public byte[] ReservePassword { get; set; } = new byte[PasswordMaxSize];
 
-    public SecurityModel()
-    {
-        var data = System.Text.Encoding.UTF8.GetBytes("123456");
-        for (int i = 0; i < data.Length; i++)
-        {
-            MainPassword[i] = data[i];
-            ReservePassword[i] = data[i];
-        }
-
-        var dallasKeyBackDoor = System.Text.Encoding.UTF8.GetBytes("1234");
-        for (int i = 0; i < dallasKeyBackDoor.Length; i++)
-        {
-            DallasCryptoBuf[i] = dallasKeyBackDoor[i];
-        }
-    }
-
     public void FromUshortArray(ushort[] array)
     {
         if (array.Length < (DallasCryptoBuf.Length + MainPassword.Length + ReservePassword.Length) / 2)

@@ -32,6 +32,8 @@ public class FwFileModel
                 return FwParseResult.FileCorrupted;
             DataHeader = new(numOfPages);
             data = DataHeader.FromByteArray(data, out var dataResult);
+            if (dataResult != FwParseResult.Success)
+                return dataResult;
             Data = new byte[DataHeader.NumOfPages][];
             for (int i = 0; i < DataHeader.NumOfPages; i++)
             {

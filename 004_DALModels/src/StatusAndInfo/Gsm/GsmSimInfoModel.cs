@@ -10,10 +10,11 @@ public class GsmSimInfoModel
     public bool IsForPcn { get; set; }
     public bool IsSocketsUsed { get; set; }
     public bool IsCommunicationError { get; set; }
+    public bool IsModuleInitError { get; set; }
     public GsmSimStatus Status { get; set; }
     public ushort AuthType { get; set; }
 
-    /// <summary>[flags (0 IsUsed, 1 IsForPcn, 2 IsSocketsUsed, 3 IsCommunicationError), status, AuthType]</summary>
+    /// <summary>[flags (0 IsUsed, 1 IsForPcn, 2 IsSocketsUsed, 3 IsCommunicationError, 4 IsModuleInitError), status, AuthType]</summary>
     public void FromUshortArray(ushort[] data)
     {
         if (data.Length < Length)
@@ -25,6 +26,7 @@ public class GsmSimInfoModel
         IsForPcn = StatusWords.Bit(data[0], 1);
         IsSocketsUsed = StatusWords.Bit(data[0], 2);
         IsCommunicationError = StatusWords.Bit(data[0], 3);
+        IsModuleInitError = StatusWords.Bit(data[0], 4);
         Status = (GsmSimStatus)data[1];
         AuthType = data[2];
     }
