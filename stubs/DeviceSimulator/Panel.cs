@@ -397,7 +397,7 @@ public class Panel
 
     private byte[] Build(PacketHeader request, List<ParameterStruct> parameters)
     {
-        var body = new List<byte> { 0x27, 0xde };
+        var body = new List<byte>(BitConverter.GetBytes(PacketConstants.DECRYPTION_MARK));
         foreach (var param in parameters)
         {
             body.AddRange(param.ToByteArray());

@@ -39,9 +39,9 @@ namespace Remote.Protocol
             byte[] packet = new byte[fullPacketSize];
 
             PacketHeader header = new(
-                typeCode: 0xe600,
+                typeCode: PacketConstants.START_OF_PACKET_REQUEST_CODE,
                 packetSize: fullPacketSize,
-                version: 1,
+                version: PacketConstants.PROTOCOL_VERSION,
                 sequence: Sequence,
                 source: MacAddress.GetCurrentPcMacAddress(),
                 dest: [0xff, 0xff, 0xff, 0xff, 0xff, 0xff],
@@ -53,8 +53,8 @@ namespace Remote.Protocol
 
             // Encrypted data creation.
             byte[] dataArray = new byte[encryptedPacketSize];
-            dataArray[0] = 0x27;
-            dataArray[1] = 0xde;
+            dataArray[0] = (byte)(PacketConstants.DECRYPTION_MARK & 0xff);
+            dataArray[1] = (byte)(PacketConstants.DECRYPTION_MARK >> 8);
 
             int idx = 2;
             foreach (ParameterStruct param in parameters)
@@ -68,7 +68,7 @@ namespace Remote.Protocol
             encryptedArray.CopyTo(packet, headerArray.Length);
 
             // CRC16 calculation.
-            ushort crc16 = CRC16.CalculateCrc16(packet, (uint)(fullPacketSize - 2));
+            ushort crc16 = CRC16.CalculateCrc16(packet, fullPacketSize - 2);
             packet[^2] = (byte)(crc16 & 0xff);
             packet[^1] = (byte)((crc16 >> 8) & 0xff);
             return packet;

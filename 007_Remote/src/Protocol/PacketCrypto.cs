@@ -58,7 +58,7 @@ namespace Remote.Protocol
             if (data == null || data.Length < 2)
                 return false;
             var typeCode = BitConverter.ToUInt16(data, 0);
-            return typeCode != 0xDE27;
+            return typeCode != Structure.PacketConstants.DECRYPTION_MARK;
         }
     }
 }
