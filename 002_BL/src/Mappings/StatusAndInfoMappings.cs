@@ -286,7 +286,7 @@ namespace BL.Mappings
         {
             PcnInfoViewModel viewModel = new()
             {
-                CurrentChannel = ArpTableModel.GetEpName((int)model.CurrentChannel, numOfSimCards, numOfChannelsPerSim, numOfEthChannels),
+                CurrentChannel = ArpTableModel.GetEpName(model.CurrentChannel, numOfSimCards, numOfChannelsPerSim, numOfEthChannels),
                 NumOfConnectionLost = model.NumOfConnectionLost,
                 NumOfTimeout = model.NumOfTimeout,
                 IsQueueNotEmpty = model.IsQueueNotEmpty,
@@ -302,7 +302,7 @@ namespace BL.Mappings
                 Channels = new PcnChannelInfoViewModel[model.NumOfChannels]
             };
             for (int i = 0; i < viewModel.Channels.Length; i++)
-                viewModel.Channels[i] = model.Channels[i].ToViewModel(i + 1, ArpTableModel.GetEpName((int)model.Channels[i].EpType, numOfSimCards, numOfChannelsPerSim, numOfEthChannels));
+                viewModel.Channels[i] = model.Channels[i].ToViewModel(i + 1, ArpTableModel.GetEpName(model.Channels[i].EpType, numOfSimCards, numOfChannelsPerSim, numOfEthChannels));
 
             return viewModel;
         }

@@ -68,7 +68,7 @@ public class DeviceInfoService : IDeviceInfoService
         GsmInfo = StatusAndInfoMappings.ToViewModel(_context.DeviceInfo.GsmInfo);
         PcnInfo = StatusAndInfoMappings.ToViewModel(_context.DeviceInfo.PcnInfo,
             _context.DeviceConfiguration.NumOfSimPerModule * _context.DeviceConfiguration.NumOfGsmModules,
-            (int)_context.DeviceConfiguration.NumOfChannelsPerSim, (int)_context.DeviceConfiguration.NumOfEthChannels);
+            _context.DeviceConfiguration.NumOfChannelsPerSim, _context.DeviceConfiguration.NumOfEthChannels);
         IsPcnUsed = _context.PcnConfig.IsUsed;
     }
 

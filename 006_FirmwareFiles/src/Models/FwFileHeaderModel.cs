@@ -19,7 +19,7 @@ public class FwFileHeaderModel
             result = FwParseResult.WrongFile;
             return data;
         }
-        FwFileMark = ((int)(data[3] << 24) | (int)(data[2] << 16) | (int)(data[1] << 8) | (int)(data[0]));
+        FwFileMark = (data[3] << 24) | (data[2] << 16) | (data[1] << 8) | data[0];
         if (FwFileMark != FwFileConstants.FileMark)
         {
             result = FwParseResult.WrongFile;
@@ -30,7 +30,7 @@ public class FwFileHeaderModel
             result = FwParseResult.FileCorrupted;
             return data;
         }
-        FileVersion = ((int)(data[7] << 24) | (int)(data[6] << 16) | (int)(data[5] << 8) | (int)(data[4]));
+        FileVersion = (data[7] << 24) | (data[6] << 16) | (data[5] << 8) | data[4];
         data = [.. data.Skip(8)];
         for (int i = 0; i < CreationDateTime.Length; i++)
             CreationDateTime[i] = data[i];
