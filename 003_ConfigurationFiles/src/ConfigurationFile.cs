@@ -17,11 +17,11 @@ namespace ConfigurationFiles
         public DateTime FileDateTime { get; private set; } = DateTime.Now;
         public FileType FileType { get; private set; } = FileType.DeviceConfiguration;
         public int NumOfTemplates { get; private set; } = 0;
-        private DeviceConfigurationModel _DeviceConfiguration = new DeviceConfigurationModel();
+        private DeviceConfigurationModel _deviceConfiguration = new DeviceConfigurationModel();
         public DeviceConfigurationModel DeviceConfiguration
         {
-            get => _DeviceConfiguration;
-            private set => _DeviceConfiguration = value;
+            get => _deviceConfiguration;
+            private set => _deviceConfiguration = value;
         }
         public byte[] Random { get; set; } = RandomNumberGenerator.GetBytes(64);
         public int DecryptionMark { get; } = FileConstants.DecryptionMark;
@@ -42,12 +42,12 @@ namespace ConfigurationFiles
                 binaryWriter.Write(NumOfTemplates);
                 binaryWriter.Write(devConfig.ToByteArray());
                 binaryWriter.Write(Random);
-                var i = Random.Skip(32).Take(16).ToArray();
+                var iv = Random.Skip(32).Take(16).ToArray();
                 byte[] encrypted;
                 using (var aes = Aes.Create())
                 {
                     aes.Key = FileConstants.Key;
-                    aes.IV = i;
+                    aes.IV = iv;
                     aes.Mode = CipherMode.CBC;
                     aes.Padding = PaddingMode.PKCS7;
                     // Create an encryptor to perform the stream transform.
@@ -62,11 +62,10 @@ namespace ConfigurationFiles
                 encrypted = inputMemoryStream.ToArray();
                 Crc = CRC16.CalculateCrc16(encrypted, encrypted.Length);
                 errorMessage = string.Empty;
-                var tempData = encrypted;
                 int pos = 0;
-                var data = new Byte[2 + tempData.Length]; // +2 for CRC
-                new ReadOnlySpan<byte>(tempData).CopyTo(new Span<byte>(data).Slice(pos, tempData.Length));
-                pos += tempData.Length;
+                var data = new Byte[2 + encrypted.Length]; // +2 for CRC
+                new ReadOnlySpan<byte>(encrypted).CopyTo(new Span<byte>(data).Slice(pos, encrypted.Length));
+                pos += encrypted.Length;
                 data[pos] = (byte)(Crc & 0xFF); // LSB
                 pos++;
                 data[pos] = (byte)((Crc >> 8) & 0xFF); // MSB
@@ -104,11 +103,11 @@ namespace ConfigurationFiles
                         errorMessage = "Ошибка в контрольной сумме файла конфигурации.";
                         return false;
                     }
-                    var i = Random.Skip(32).Take(16).ToArray();
+                    var iv = Random.Skip(32).Take(16).ToArray();
                     using (var aes = Aes.Create())
                     {
                         aes.Key = FileConstants.Key;
-                        aes.IV = i;
+                        aes.IV = iv;
                         aes.Mode = CipherMode.CBC;
                         aes.Padding = PaddingMode.PKCS7;
                         using ICryptoTransform decryptor = aes.CreateDecryptor();
