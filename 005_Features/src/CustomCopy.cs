@@ -39,7 +39,7 @@ public static class CustomCopy
             Array.Resize(ref tempArray, requiredArrayLen);
         }
 
-        return Features.CustomCopy.CopyByteArrayToList(ref dest, tempArray);
+        return CopyByteArrayToList(ref dest, tempArray);
     }
     
 }

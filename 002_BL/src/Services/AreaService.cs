@@ -106,14 +106,14 @@ public class AreaService : IAreaService, IContextItem
 	{
 		var usedZones = GetUsedZones(area, _zoneService.NumberOfZones);
 
-		var irUsed = false;
+		var isUsed = false;
 
 		for (var i = 0; i < numberOfZones; i++)
 		{
-			irUsed |= usedZones[i];
+			isUsed |= usedZones[i];
 		}
 
-		return irUsed;
+		return isUsed;
 	}
 
 	private static bool[] GetUsedZones(AreaModel area, int numberOfZones)

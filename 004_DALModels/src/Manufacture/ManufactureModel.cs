@@ -76,15 +76,15 @@ public class ManufactureModel : IConfiguration
         return string.Join(':', Mac.Select(b => b.ToString("X2")));
     }
 
-    public void StringToMacAddress(string keyCodeString)
+    public void StringToMacAddress(string macAddressString)
     {
-        if (string.IsNullOrWhiteSpace(keyCodeString))
+        if (string.IsNullOrWhiteSpace(macAddressString))
         {
             Array.Fill<byte>(Mac, 0);
             return;
         }
 
-        var data = keyCodeString.Split(':').Select(s =>
+        var data = macAddressString.Split(':').Select(s =>
             byte.TryParse(s, NumberStyles.HexNumber, null, out byte result) ? result : (byte)0)
             .ToArray();
         if (data.Length != 6)
