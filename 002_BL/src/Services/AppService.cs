@@ -76,9 +76,7 @@ public class AppService : IAppService
 				return false;
 		}
 
-		var result = _currentDriver.Start();
-
-		return result;
+		return _currentDriver.Start();
 	}
 
 	public bool Connect()

@@ -20,8 +20,7 @@ namespace Remote.Services
 
         public RequestResult IsDeviceConnected(IRemoteDriver driver, string password, out string message)
         {
-            RequestResult result = _protocol.Ping(driver, password, out message);
-            return result;
+            return _protocol.Ping(driver, password, out message);
         }
 
         public RequestResult IsBootloaderConnected(IRemoteDriver driver, out ushort[] data, out string message)
@@ -129,9 +128,8 @@ namespace Remote.Services
             }
             param.data = [.. tempData];
 
-            RequestResult result = WriteParameter(driver, param, 
+            return WriteParameter(driver, param, 
                 new() { parameter = Parameters.BeginWriteConfig, data = [1] }, out message);
-            return result;
         }
 
         public RequestResult EndWrite(IRemoteDriver driver, out string message)
@@ -140,9 +138,8 @@ namespace Remote.Services
             {
                 parameter = Parameters.EndWriteConfig,
             };
-            RequestResult result = WriteParameter(driver, param, 
+            return WriteParameter(driver, param, 
                 new() { parameter = Parameters.EndWriteConfig, data = [1] }, out message);
-            return result;
         }
 
         public RequestResult WriteContextItem(IRemoteDriver driver, TemplateConfig template, out string message)
@@ -162,9 +159,8 @@ namespace Remote.Services
                 data = paramData,
             };
 
-            RequestResult result = WriteParameter(driver, requestedParam, 
+            return WriteParameter(driver, requestedParam, 
                 new() { parameter = Parameters.WriteContextResult, data = resultData}, out message);
-            return result;
         }
 
         public RequestResult GetTmKey(IRemoteDriver driver, out byte[] keyCode, out string message)
@@ -198,12 +194,11 @@ namespace Remote.Services
                 parameter = Parameters.TouchMemorySettings,
                 data = settings.ToUshortArray(),
             };
-            RequestResult result = WriteParameter(driver, param, new()
+            return WriteParameter(driver, param, new()
             {
                 parameter = Parameters.TouchMemorySettings,
                 data = settings.IsInitCryptoMode ? settings.ToUshortArray() : [settings.ToUshortArray().ElementAt(0)],
             }, out message, isTotalMatch: settings.IsInitCryptoMode);
-            return result;
         }
 
         public RequestResult GetJournalInfo(IRemoteDriver driver, out ushort[] data, out string message)
@@ -326,9 +321,8 @@ namespace Remote.Services
                 parameter = Parameters.DateTime,
                 data = [(ushort)(totalSeconds & 0xFFFF), (ushort)(totalSeconds >> 16)],
             };
-            RequestResult result = WriteParameter(driver, param, 
+            return WriteParameter(driver, param, 
                 new() { parameter = Parameters.EmptyParameter }, out message);
-            return result;
         }
 
         public RequestResult RebootToLoader(IRemoteDriver driver, out string message)
@@ -338,21 +332,18 @@ namespace Remote.Services
                 parameter = Parameters.RebootToBootloader,
                 data = [ ],
             };
-            RequestResult result = WriteParameter(driver, param, 
+            return WriteParameter(driver, param, 
                 new() { parameter = Parameters.RebootToBootloader, data = [1] }, out message);
-            return result;
         }
 
         public RequestResult BeginFirmwareUpdate(IRemoteDriver driver, byte[] data, out ushort[] answer, out string message)
         {
-            RequestResult result = ProcessFlasherParam(Parameters.FW_BeginUpdate, driver, data, out answer, out message);
-            return result;
+            return ProcessFlasherParam(Parameters.FW_BeginUpdate, driver, data, out answer, out message);
         }
 
         public RequestResult SendUpdateData(IRemoteDriver driver, byte[] data, out ushort[] answer, out string message)
         {
-            RequestResult result = ProcessFlasherParam(Parameters.FW_ExecuteUpdate, driver, data, out answer, out message);
-            return result;
+            return ProcessFlasherParam(Parameters.FW_ExecuteUpdate, driver, data, out answer, out message);
         }
 
         private RequestResult ProcessFlasherParam(Parameters param, IRemoteDriver driver, byte[] data, out ushort[] answer, out string message)
